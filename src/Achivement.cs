@@ -7,19 +7,25 @@ public class Achivement : MonoBehaviour {
 	public SteamAchievement steamAchievement;
 
 	void Start () {
+		PSTrophyRegisterPack();
 		Debug.Log(routeAwardTrophy);
+		PSTrophyAward(routeAwardTrophy);
 		//counter panel realtime count part
 		if (CounterPanel.CountTime < 600000) {
 			Debug.Log("10M");
+			PSTrophyAward(PSTrophy.TenMinitesBeat);
 		}
 		if (CounterPanel.CountTime < 1800000) {
 			Debug.Log("30M");
+			PSTrophyAward(PSTrophy.HalfHourBeat);
 		}
 		if (CounterPanel.CountTime < 3600000) {
 			Debug.Log("60M");
+			PSTrophyAward(PSTrophy.OneHourBeat);
 		}
 		if (CubeMan.DamageCount == 0) {
 			Debug.Log("NO DAMAGE");
+			PSTrophyAward(PSTrophy.NoDamageBeat);
 		}
 	}
 

@@ -55,8 +55,8 @@ public class Goal : MonoBehaviour {
 		if (reached) {
 			if (displayChamberBeatTime && CounterPanel.currentChamberCountTime > 0) {
 				if (ContinueMemory.ErrorMessage.Length > 0) {
-					// Appends, so the error text grows each frame while the message stays set.
-					chamberBeatTime.text += "\n[Can not Save Error]\n" + ContinueMemory.ErrorMessage;
+					chamberBeatTime.text = CounterPanel.GetCurrentChamberCountTimeString()
+						+ "\n[Can not Save Error]\n" + ContinueMemory.ErrorMessage;
 				} else if (ContinueMemory.Busy) {
 					chamberBeatTime.text = "Saving Next Chamber.\n"
 						+ CounterPanel.GetCurrentChamberCountTimeString()

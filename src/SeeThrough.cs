@@ -27,6 +27,7 @@ public class SeeThrough : MonoBehaviour
 	
 	public static void Enable()
 	{
+		enabledSeeThrough = true;
 	}
 	
 	public static void Disable()
@@ -36,5 +37,6 @@ public class SeeThrough : MonoBehaviour
 	
 	void LateUpdate()
 	{	
+		renderer.enabled = enabledSeeThrough;
 	}
 }
