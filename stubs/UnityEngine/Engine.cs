@@ -6,6 +6,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
+
+// The tests are a host too: they look up the objects that a level builder made.
+[assembly: InternalsVisibleTo("Tests")]
 
 namespace UnityEngine {
 	/// <summary>

@@ -213,10 +213,7 @@ namespace UnityEngine {
 		}
 	}
 
-	public class YieldInstruction {
-	}
-
-	public class WaitForSeconds : YieldInstruction {
+	public class WaitForSeconds {
 		internal readonly float seconds;
 		internal float due;
 
@@ -225,7 +222,7 @@ namespace UnityEngine {
 		}
 	}
 
-	public class WaitForEndOfFrame : YieldInstruction {
+	public class WaitForEndOfFrame {
 	}
 
 	public class Transform : Component {
