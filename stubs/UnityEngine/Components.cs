@@ -180,12 +180,11 @@ namespace UnityEngine {
 		/// </summary>
 		internal Rigidbody attachedBody {
 			get {
-				for (Transform t = transform; t != null; t = t.parent) {
-					if (t.GetComponent<Rigidbody>() != null) {
-						return t.GetComponent<Rigidbody>();
-					}
+				Rigidbody body = null;
+				for (Transform t = transform; t != null && body == null; t = t.parent) {
+					body = t.GetComponent<Rigidbody>();
 				}
-				return null;
+				return body;
 			}
 		}
 	}

@@ -128,12 +128,8 @@ namespace UnityEngine {
 		internal bool started;
 
 		public Coroutine StartCoroutine(string methodName, object value = null) {
-			Coroutine coroutine = null;
 			MethodInfo method = Find(methodName);
-			if (method != null) {
-				coroutine = Start(Invoke(method, value) as IEnumerator);
-			}
-			return coroutine;
+			return method == null ? null : Run(Invoke(method, value) as IEnumerator);
 		}
 
 		/// <summary>
@@ -143,12 +139,12 @@ namespace UnityEngine {
 		internal bool Call(string methodName, object value = null) {
 			MethodInfo method = Find(methodName);
 			if (method != null) {
-				Start(Invoke(method, value) as IEnumerator);
+				Run(Invoke(method, value) as IEnumerator);
 			}
 			return method != null;
 		}
 
-		private Coroutine Start(IEnumerator routine) {
+		private Coroutine Run(IEnumerator routine) {
 			if (routine == null) {
 				return null;
 			}
