@@ -133,10 +133,8 @@ namespace UnityEngine {
 			foreach (GameObject go in built) {
 				Awaken(go);
 			}
-			foreach (GameObject go in built.Where(go => go.activeInHierarchy)) {
-				foreach (MonoBehaviour behaviour in go.GetComponents<MonoBehaviour>().Where(b => b.enabled)) {
-					behaviour.Call("OnLevelWasLoaded", loadedLevel);
-				}
+			foreach (GameObject go in built) {
+				Notify(go, "OnLevelWasLoaded", loadedLevel);
 			}
 		}
 
@@ -207,16 +205,19 @@ namespace UnityEngine {
 			}
 			foreach (Tuple<Collider, Collider> pair in now) {
 				string message = touching.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter";
-				Touch(pair.Item1, pair.Item2, message);
-				Touch(pair.Item2, pair.Item1, message);
+				Notify(pair.Item1.gameObject, message, pair.Item2);
+				Notify(pair.Item2.gameObject, message, pair.Item1);
 			}
 			touching = now;
 		}
 
-		private static void Touch(Collider self, Collider other, string message) {
-			if (self.gameObject.activeInHierarchy) {
-				foreach (MonoBehaviour behaviour in self.GetComponents<MonoBehaviour>().Where(b => b.enabled)) {
-					behaviour.Call(message, other);
+		/// <summary>
+		/// Sends an engine message to the enabled behaviours of an active object; none need receive it.
+		/// </summary>
+		private static void Notify(GameObject go, string message, object value) {
+			if (go.activeInHierarchy) {
+				foreach (MonoBehaviour behaviour in go.GetComponents<MonoBehaviour>().Where(b => b.enabled)) {
+					behaviour.Call(message, value);
 				}
 			}
 		}
