@@ -37,11 +37,10 @@ public class MenuTest : GameTest {
 		Play(1, KeyCode.Escape);
 		OptionPanel option = Find<OptionPanel>();
 		var panels = new[] {
-			Tuple.Create<Action, Action, string>(option.OpenExitApplicationMenu, option.CloseExitApplicationMenu, "exitApplication"),
-			Tuple.Create<Action, Action, string>(option.OpenBackToTitleMenu, option.CloseBackToTitleMenu, "backToTitle"),
-			Tuple.Create<Action, Action, string>(option.OpenScreenSettingsMenu, option.CloseScreenSettingsMenu, "screenSettings"),
+			Tuple.Create<Action, Action, string, string>(option.OpenExitApplicationMenu, option.CloseExitApplicationMenu, "exitApplication", "Exit"),
+			Tuple.Create<Action, Action, string, string>(option.OpenBackToTitleMenu, option.CloseBackToTitleMenu, "backToTitle", "Back To Title"),
+			Tuple.Create<Action, Action, string, string>(option.OpenScreenSettingsMenu, option.CloseScreenSettingsMenu, "screenSettings", "Screen Settings"),
 		};
-		string[] buttons = { "Exit", "Back To Title", "Screen Settings" };
 		for (int i = 0; i < panels.Length; i++) {
 			Play(1);
 			panels[i].Item1();
@@ -52,7 +51,7 @@ public class MenuTest : GameTest {
 			Play(1);
 			panels[i].Item2();
 			Assert.True(Named("Option Panel").activeSelf);
-			Assert.Same(Named(buttons[i]), UICamera.selectedObject);
+			Assert.Same(Named(panels[i].Item4), UICamera.selectedObject);
 		}
 	}
 
