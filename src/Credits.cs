@@ -49,6 +49,7 @@ public class Credits : MonoBehaviour {
 			// Skipped while a save is being written so the clear does not overlap it.
 			if (!ContinueMemory.Busy)
 			{
+				transitionToTitle = false;
 				StartCoroutine("ClearAndBackToTitle");
 			}
             }

@@ -106,11 +106,14 @@ public class SceenPanelLabelUpdater : MonoBehaviour
 		
 		foreach(Resolution res in Screen.resolutions)
 		{
-			// Modes with the current size are replaced by currentResolution so IndexOf always
+			// Modes with the current size give one currentResolution entry so IndexOf always
 			// finds it; a windowed size not in the list is appended.
 			if(res.width == currentResolution.width && res.height == currentResolution.height)
 			{
-				resolutionList.Add(currentResolution);
+				if(!isEnable)
+				{
+					resolutionList.Add(currentResolution);
+				}
 				isEnable = true;
 			}
 			else

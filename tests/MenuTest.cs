@@ -140,6 +140,15 @@ public class MenuTest : GameTest {
 		Play(1);
 		Assert.Equal(800, Screen.width);
 		Assert.Equal("Can not decrese", screen.decreaseLabel.text);
+
+		// The display lists the current size at two refresh rates.
+		Engine.Resolutions = new Resolution[] { Screen.Mode(800, 600), Screen.Mode(1280, 720), Screen.Mode(1280, 720, 75), Screen.Mode(1920, 1080) };
+		Screen.SetResolution(1280, 720, false);
+		Play(1);
+		Assert.Equal("Increase to 1920x1080", screen.increaseLabel.text);
+		Assert.Equal("Decrease to 800x600", screen.decreaseLabel.text);
+		screen.IncreaseResolution();
+		Assert.Equal(1920, Screen.width);
 		Screen.SetResolution(1280, 720, false);
 	}
 

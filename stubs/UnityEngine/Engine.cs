@@ -23,6 +23,8 @@ namespace UnityEngine {
 		/// <summary>The keys held for the next frames.</summary>
 		public static HashSet<KeyCode> HeldKeys = new HashSet<KeyCode>();
 		public static string[] JoystickNames = new string[0];
+		/// <summary>The display's modes that Screen.resolutions lists.</summary>
+		public static Resolution[] Resolutions = DisplayModes();
 		public static string PersistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Game");
 		/// <summary>True once Application.Quit was called.</summary>
 		public static bool Quit;
@@ -104,11 +106,16 @@ namespace UnityEngine {
 			keys.Clear();
 			lastKeys.Clear();
 			JoystickNames = new string[0];
+			Resolutions = DisplayModes();
 			Levels = new string[0];
 			BuildLevel = null;
 			loadedLevel = 0;
 			loadedLevelName = "";
 			Quit = false;
+		}
+
+		private static Resolution[] DisplayModes() {
+			return new Resolution[] { Screen.Mode(800, 600), Screen.Mode(1280, 720), Screen.Mode(1920, 1080) };
 		}
 
 		private static void Clear() {

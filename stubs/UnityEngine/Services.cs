@@ -67,7 +67,7 @@ namespace UnityEngine {
 		public static bool fullScreen { get; set; }
 		public static bool showCursor { get; set; } = true;
 		public static Resolution currentResolution { get { return Mode(1920, 1080); } }
-		public static Resolution[] resolutions { get { return new Resolution[] { Mode(800, 600), Mode(1280, 720), Mode(1920, 1080) }; } }
+		public static Resolution[] resolutions { get { return (Resolution[])Engine.Resolutions.Clone(); } }
 
 		public static void SetResolution(int width, int height, bool fullscreen) {
 			Screen.width = width;
@@ -75,8 +75,8 @@ namespace UnityEngine {
 			fullScreen = fullscreen;
 		}
 
-		private static Resolution Mode(int width, int height) {
-			return new Resolution { width = width, height = height, refreshRate = 60 };
+		internal static Resolution Mode(int width, int height, int refreshRate = 60) {
+			return new Resolution { width = width, height = height, refreshRate = refreshRate };
 		}
 	}
 
